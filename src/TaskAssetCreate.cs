@@ -89,10 +89,8 @@ namespace VelvaDex
 		/// </summary>
 		public void Render()
 		{
-			// The average of the four groups, added to their sum, then divided by 4 gives 1.25
-			// times the average: all groups at 0.8 fill the bar completely, and the bar overshoots
-			// the screen width after that.
-			float ratio = (gameCore.assetTexture2D.LoadProcess() + gameCore.assetModel.LoadProcess() + gameCore.assetSound.LoadProcess() + gameCore.assetBgm.LoadProcess()) / 4.0f;
+			// The average of the four groups: the bar fills the screen width once all is loaded.
+			float ratio = 0.0f;
 			ratio += gameCore.assetTexture2D.LoadProcess() * 1.0f;
 			ratio += gameCore.assetModel.LoadProcess() * 1.0f;
 			ratio += gameCore.assetSound.LoadProcess() * 1.0f;
