@@ -152,12 +152,14 @@ namespace VelvaDex
 			
 			effectColor2D.Terminate();
 			effectSprite2D.Terminate();
+			effectSprite3D.Terminate();
 			effectConstant.Dispose();
 			
 			gameObjectSet.Terminate();
 
 			effectColor2D	= null;
 			effectSprite2D	= null;
+			effectSprite3D	= null;
 			effectConstant	= null;
 			
 			assetTexture2D	= null;
@@ -214,9 +216,10 @@ namespace VelvaDex
 		//
 		public void GetPointer(float touchX, float touchY, out int pointerX, out int pointerY)
 		{
-			// Scales by viewport size, not screen size, and then removes the letterbox offset.
-			pointerX = (int)((touchX + 0.5f) * (viewport.Width));
-			pointerY = (int)((touchY + 0.5f) * (viewport.Height));
+			// Touch is a share of the whole screen, so it scales by screen size and then removes the
+			// letterbox offset.
+			pointerX = (int)((touchX + 0.5f) * (graphics.Screen.Rectangle.Width));
+			pointerY = (int)((touchY + 0.5f) * (graphics.Screen.Rectangle.Height));
 			pointerX = pointerX - viewport.X;
 			pointerY = pointerY - viewport.Y;
 			if ( pointerX < 0 )
@@ -347,7 +350,12 @@ namespace VelvaDex
 			touchDataList = Touch.GetData(0);
 			pointer.Update();
 			
-			TaskManagerReturnVal ret = taskManager.Update();
+			TaskManagerReturnVal ret;
+			// The autosave thread takes the same lock, so it never reads a half-updated frame.
+			lock ( this )
+			{
+				ret = taskManager.Update();
+			}
 			if ( ret == TaskManagerReturnVal.Exit )
 			{
 			}

@@ -37,7 +37,7 @@ namespace VelvaDex
 			}
 			
 			// Random tilt of 15 to 164 degrees, since Random.Next excludes the upper bound.
-			float angle = game.random.Next(15, 165);
+			float angle = FMath.Radians(game.random.Next(15, 165));
 			effect.Initialize(	position,
 								new Vector3(0f, 0f, angle),
 								new Vector2(50f, 0),

@@ -228,7 +228,10 @@ namespace VelvaDex
 			//
 			// The effect should face a billboard at the camera.
 			//
-			matrixWorld = gameCore.effectSprite3D.viewInverse * matrixR * matrixS + Matrix4.Translation(this.position);
+			// The inverse view's turn alone faces the camera; the effect stands at its position.
+			Matrix4 matrixB = gameCore.effectSprite3D.viewInverse;
+			matrixB.M41 = matrixB.M42 = matrixB.M43 = 0.0f;
+			matrixWorld = Matrix4.Translation(this.position) * matrixB * matrixR * matrixS;
 			return;
 		}
 	}

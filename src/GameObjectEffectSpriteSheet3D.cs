@@ -302,7 +302,10 @@ namespace VelvaDex
 			Vector3 effectPosition = this.position + this.cellOffset;
 			Matrix4	matrixR = Matrix4.RotationYxz(this.rotation);
 			Matrix4 matrixS = Matrix4.Scale(this.scale);
-			matrixWorld = gameCore.effectSprite3D.viewInverse * matrixR * matrixS + Matrix4.Translation(effectPosition);
+			// The inverse view's turn alone faces the camera; the effect stands at its position.
+			Matrix4 matrixB = gameCore.effectSprite3D.viewInverse;
+			matrixB.M41 = matrixB.M42 = matrixB.M43 = 0.0f;
+			matrixWorld = Matrix4.Translation(effectPosition) * matrixB * matrixR * matrixS;
 
 			return;
 		}

@@ -221,7 +221,7 @@ namespace VelvaDex
 				if (vibration)
 				{
 					// Shake amplitude falls linearly from 50 pixels to 0 over the motion; the
-					// offset is computed but not passed to Render.
+					// offset moves the image sideways.
 					float offsetMax = 1.0f - (float)frameCnt / (float)frame;
 					offsetMax *= 50.0f;	// 最大ブレ
 					float offsetAmi = ((float)frameCnt / 3.0f);
@@ -240,9 +240,9 @@ namespace VelvaDex
 				gameCore.effectSprite2D.Render(
 					EffectSprite2D.BlendMode.Normal,
 					texture2D,
-					renderBeginX,
+					renderBeginX + offset,
 					renderBeginY,
-					renderEndX,
+					renderEndX + offset,
 					renderEndY,
 					textureBeginX,
 					textureBeginY,

@@ -144,8 +144,9 @@ namespace VelvaDex
             // subtraction stays correct when TickCount wraps past int.MaxValue.
             if (tick - autoSave >= 60000)
             {
-                // The save runs on a worker thread so a slow write does not stall the frame. The
-                // lock makes a new save wait until the previous one finishes.
+                // The save runs on a worker thread. It takes the lock GameCore holds while updating,
+                // so it waits for the frame and any earlier save, and a slow write holds up only
+                // the next update.
                 Thread thread = new Thread(() =>
                 {
                     lock (gameCore)

@@ -198,17 +198,6 @@ namespace Sce.PlayStation.Core
 			return FromColumns(m);
 		}
 
-		public static Matrix4 operator +(Matrix4 a, Matrix4 b)
-		{
-			float[] ma = a.ToColumns();
-			float[] mb = b.ToColumns();
-			for (int i = 0; i < 16; i++)
-			{
-				ma[i] += mb[i];
-			}
-			return FromColumns(ma);
-		}
-
 		/// <summary>
 		/// Gauss-Jordan elimination with partial pivoting; a singular matrix gives NaN or infinity.
 		/// </summary>

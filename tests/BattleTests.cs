@@ -1,3 +1,5 @@
+using System;
+using Sce.PlayStation.Core;
 using Xunit;
 
 namespace VelvaDex.Tests
@@ -9,6 +11,14 @@ namespace VelvaDex.Tests
 		static UserInterfaceBase Ui(string name)
 		{
 			return Game.Core.uiBattle.GetUserInterface(name);
+		}
+
+		// Effects are published at (0, 90, -5); a sheet's cell moves a few units along the screen.
+		static void AssertDrawnAtTheEnemy()
+		{
+			Matrix4 world = Game.Core.effectSprite3D.world;
+			Assert.InRange(Math.Abs(world.M41) + Math.Abs(world.M42 - 90f) + Math.Abs(world.M43 + 5f), 0f, 20f);
+			Assert.Equal(1f, world.M44, 3);
 		}
 
 		[Fact]
@@ -23,6 +33,7 @@ namespace VelvaDex.Tests
 			Assert.Equal(2, Game.Count(output, "sound play attackhit.wav"));
 			Assert.Equal(2, Game.Core.gameObjectSet.listEffectText.Count);
 			Assert.Equal(2, Game.Core.gameObjectSet.listEffectDepthOff.Count);
+			AssertDrawnAtTheEnemy();
 
 			Game.Play("wait 60\n");
 			Assert.Equal("TOTAL DAMAGE : " + state.damage, Ui("damage0").caption);
@@ -49,7 +60,9 @@ namespace VelvaDex.Tests
 
 			// The special attack: one cut-in, voice and blow for each of the two party members.
 			int damage = state.damage;
-			output += Game.Play(string.Format(command, 420) + "wait 200\n" + string.Format(command, 420));
+			output += Game.Play(string.Format(command, 420) + "wait 70\n");
+			AssertDrawnAtTheEnemy();
+			output += Game.Play("wait 130\n" + string.Format(command, 420));
 			Assert.Equal(50, state.abilityPoint);
 			Assert.Equal(4, Game.Count(output, "sound play command.wav"));
 			Assert.Equal(2, Game.Count(output, "sound play attack.wav"));

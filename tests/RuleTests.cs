@@ -118,7 +118,13 @@ namespace VelvaDex.Tests
 		[Fact]
 		public void ButtonsSendPressAndReleaseToTheOwnerUnlessHiddenOrDisabled()
 		{
+			AppMain.Initialize();
 			GameCore core = GameCore.GetInstance();
+			// A touch is a share of the screen, so it maps through a letterboxed viewport too.
+			int x, y;
+			core.viewport = new ImageRect(96, 54, 768, 435);
+			core.GetPointer(0f, 0f, out x, out y);
+			Assert.Equal(new[] { 480, 272 }, new[] { x, y });
 			core.viewport = new ImageRect(0, 0, 960, 544);
 			core.pointer = new Pointer();
 			List<string> messages = new List<string>();
