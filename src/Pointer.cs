@@ -137,15 +137,15 @@ namespace VelvaDex
 			_y = (y2 - y1) / 2 + y1;
 		}
 
-		private int _x = 960 / 2;
-		private int _y = 544 / 2;
+		private int _x = GameCore.virtualScreenWidth / 2;
+		private int _y = GameCore.virtualScreenHeight / 2;
 		private bool _touch = false;
 		private bool display = false;
 		private int displayLast;
 
 		private int clipX1 = 0;
-		private int clipX2 = 960;
+		private int clipX2 = GameCore.virtualScreenWidth;
 		private int clipY1 = 0;
-		private int clipY2 = 544;
+		private int clipY2 = GameCore.virtualScreenHeight;
 	}
 }

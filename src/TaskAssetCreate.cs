@@ -98,13 +98,13 @@ namespace VelvaDex
 			ratio /= 4.0f;
 
 			gameCore.effectColor2D.Begin();
-			gameCore.effectColor2D.Render( 0.0f, 0.0f, 960.0f, 544.0f,
+			gameCore.effectColor2D.Render( 0.0f, 0.0f, GameCore.virtualScreenWidth, GameCore.virtualScreenHeight,
 				+1.0f, +1.0f, +1.0f, +1.0f,
 				+1.0f, +1.0f, +1.0f, +1.0f,
 				+1.0f, +1.0f, +1.0f, +1.0f,
 				+1.0f, +1.0f, +1.0f, +1.0f );
 			// Progress bar is 16 pixels tall along the bottom edge of a 960×544 screen.
-			gameCore.effectColor2D.Render( 0.0f, 544.0f - 16.0f, ratio * 960.0f, 544.0f,
+			gameCore.effectColor2D.Render( 0.0f, GameCore.virtualScreenHeight - 16.0f, ratio * GameCore.virtualScreenWidth, GameCore.virtualScreenHeight,
 				+0.23529412f, +0.23529412f, +0.23529412f, +1.0f,
 				+0.23529412f, +0.23529412f, +0.23529412f, +1.0f,
 				+0.23529412f, +0.23529412f, +0.23529412f, +1.0f,
@@ -120,7 +120,7 @@ namespace VelvaDex
 			{
 				float a = gameCore.taskManager.GetFadeParam();
 				gameCore.effectColor2D.Begin();
-				gameCore.effectColor2D.Render( 0.0f, 0.0f, 960.0f, 544.0f,
+				gameCore.effectColor2D.Render( 0.0f, 0.0f, GameCore.virtualScreenWidth, GameCore.virtualScreenHeight,
 					0.0f, 0.0f, 0.0f, a,
 					0.0f, 0.0f, 0.0f, a,
 					0.0f, 0.0f, 0.0f, a,

@@ -18,18 +18,7 @@ namespace VelvaDex
 
         public void Start()
         {
-            int w;
-            int h;
-            int cx;
-            int cy;
-            
-            w = 0;
-            h = 960;
-            cx = 0;
-            cy = 544;
-            // SetClip takes its arguments in the order (w, cx, h, cy), so the clip spans x 0..960
-            // and y 0..544, the full screen.
-            gameCore.pointer.SetClip(w, cx, h, cy);
+            gameCore.pointer.SetClip(0, 0, GameCore.virtualScreenWidth, GameCore.virtualScreenHeight);
              
             modelBackground = gameCore.assetModel.GetAsset("background.mdx");
             // Model files are numbered from 1 while enemyNo counts from 0, so enemy 0 loads
@@ -381,7 +370,7 @@ namespace VelvaDex
                 gameCore.effectColor2D.Begin();
                 gameCore.effectColor2D.Render
                 (
-                    0f, 0f, 960f, 544f,
+                    0f, 0f, GameCore.virtualScreenWidth, GameCore.virtualScreenHeight,
                     0f, 0f, 0f, d,
                     0f, 0f, 0f, d,
                     0f, 0f, 0f, d,

@@ -25,16 +25,7 @@ namespace VelvaDex
 
         public void Start()
         {
-            int w;
-            int h;
-            int cx;
-            int cy;
-            
-            w = 0;
-            h = 960;
-            cx = 0;
-            cy = 544;
-            gameCore.pointer.SetClip(w, cx, h, cy);
+            gameCore.pointer.SetClip(0, 0, GameCore.virtualScreenWidth, GameCore.virtualScreenHeight);
                         
             messageBridge = Message;
 
@@ -124,7 +115,7 @@ namespace VelvaDex
                 gameCore.effectColor2D.Begin();
                 gameCore.effectColor2D.Render
                 (
-                    0f, 0f, 960f, 544f,
+                    0f, 0f, GameCore.virtualScreenWidth, GameCore.virtualScreenHeight,
                     0f, 0f, 0f, d,
                     0f, 0f, 0f, d,
                     0f, 0f, 0f, d,
