@@ -69,8 +69,8 @@ namespace VelvaDex
 			cameraTo.Z = FMath.Lerp(elem.lookAtFromZ, elem.lookAtToZ, t);
 
 			// Aspect ratio is fixed to a 480x272 screen, not read from the viewport.
-			float tmpAspectRatio = 480.0f / 272.0f;
-			projection = Matrix4.Perspective(FMath.Radians(45.0f), tmpAspectRatio, 100.0f, 5000.0f);
+			float aspectRatio = 480.0f / 272.0f;
+			projection = Matrix4.Perspective(FMath.Radians(45.0f), aspectRatio, 100.0f, 5000.0f);
 			view = Matrix4.LookAt(cameraFrom, cameraTo, Vector3.UnitY);
 		}
 		

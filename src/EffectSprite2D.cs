@@ -123,10 +123,10 @@ namespace VelvaDex
 			float colorR, float colorG, float colorB, float colorA
 		)
 		{
-			// Despite the name this is a quarter texel, e.g. 0.0039 for a 64-wide texture;
-			// insetting the edges by it keeps neighbouring texels in an atlas from bleeding in.
-			float pixcelHalfW = 1.0f / (float)texture.Width / 4.0f;
-			float pixcelHalfH = 1.0f / (float)texture.Height / 4.0f;
+			// A quarter texel, e.g. 0.0039 for a 64-wide texture; insetting the edges by it keeps
+			// neighbouring texels in an atlas from bleeding in.
+			float texelInsetW = 1.0f / (float)texture.Width / 4.0f;
+			float texelInsetH = 1.0f / (float)texture.Height / 4.0f;
 			
 			float spriteW = spriteX1 - spriteX0;
 			float spriteH = spriteY1 - spriteY0;
@@ -144,10 +144,10 @@ namespace VelvaDex
 			color.W = colorA;
 			// Pixel coordinates become 0..1 coordinates; e.g. x 32..64 on a 128 texture gives
 			// about 0.25..0.5 after the inset.
-			texCoord0.X = textureX0 / (float)texture.Width + pixcelHalfW;
-			texCoord0.Y = textureY0 / (float)texture.Height + pixcelHalfH;
-			texCoord1.X = (textureX0 + textureW) / (float)texture.Width - pixcelHalfW;
-			texCoord1.Y = (textureY0 + textureH) / (float)texture.Height - pixcelHalfH;
+			texCoord0.X = textureX0 / (float)texture.Width + texelInsetW;
+			texCoord0.Y = textureY0 / (float)texture.Height + texelInsetH;
+			texCoord1.X = (textureX0 + textureW) / (float)texture.Width - texelInsetW;
+			texCoord1.Y = (textureY0 + textureH) / (float)texture.Height - texelInsetH;
 			
 			// Blend mode and texture persist until the next call, so Render() without arguments
 			// repeats the last sprite.

@@ -173,8 +173,8 @@ namespace VelvaDex
 		{
 			// A quarter-texel inset, e.g. 1/256/4 for a 256-wide texture, keeps sampling inside
 			// the chosen region.
-			float pixcelHalfW = 1.0f / (float)texture.Width / 4.0f;
-			float pixcelHalfH = 1.0f / (float)texture.Height / 4.0f;
+			float texelInsetW = 1.0f / (float)texture.Width / 4.0f;
+			float texelInsetH = 1.0f / (float)texture.Height / 4.0f;
 			
 			float textureW = textureX1 - textureX0;
 			float textureH = textureY1 - textureY0;
@@ -183,10 +183,10 @@ namespace VelvaDex
 			color.Y = colorG;
 			color.Z = colorB;
 			color.W = colorA;
-			texCoord0.X = textureX0 / (float)texture.Width + pixcelHalfW;
-			texCoord0.Y = textureY0 / (float)texture.Height + pixcelHalfH;
-			texCoord1.X = (textureX0 + textureW) / (float)texture.Width - pixcelHalfW;
-			texCoord1.Y = (textureY0 + textureH) / (float)texture.Height - pixcelHalfH;
+			texCoord0.X = textureX0 / (float)texture.Width + texelInsetW;
+			texCoord0.Y = textureY0 / (float)texture.Height + texelInsetH;
+			texCoord1.X = (textureX0 + textureW) / (float)texture.Width - texelInsetW;
+			texCoord1.Y = (textureY0 + textureH) / (float)texture.Height - texelInsetH;
 			
 			this.blendMode = blendMode;
 			this.texture = texture;

@@ -224,11 +224,11 @@ namespace VelvaDex
 					// offset moves the image sideways.
 					float offsetMax = 1.0f - (float)frameCnt / (float)frame;
 					offsetMax *= 50.0f;	// 最大ブレ
-					float offsetAmi = ((float)frameCnt / 3.0f);
+					float offsetWave = ((float)frameCnt / 3.0f);
 					// Angle grows by 90/180 degrees per third of a frame, a slow sine oscillation
 					// in the range -1..1.
-					offsetAmi = (float)Math.Sin( offsetAmi * 90.0f * FMath.DegToRad / 180.0f );
-					offset = (int)(offsetAmi * offsetMax);
+					offsetWave = (float)Math.Sin( offsetWave * 90.0f * FMath.DegToRad / 180.0f );
+					offset = (int)(offsetWave * offsetMax);
 				}
 				else
 				{

@@ -132,18 +132,18 @@ namespace VelvaDex
             
             // Enemies unlock in order. Every enemy up to and including the first one not yet
             // beaten (damage below damageLimit) is shown, and the rest are hidden.
-            bool lock1 = true;
+            bool unlocked = true;
             
             UserInterfaceButton button;
             for (int i = 0; i < gameCore.battleState.Length; i++)
             {
                 button = (UserInterfaceButton)gameCore.uiEnemySelect.GetUserInterface("enemy" + i);
-                if (lock1)
+                if (unlocked)
                 {
                     button.SetStatus(UserInterfaceStatus.Show);
                     if (gameCore.battleState[i].damage < gameCore.enemyData[i].damageLimit)
                     {
-                        lock1 = false;
+                        unlocked = false;
                     }
                 }
                 else
