@@ -33,9 +33,6 @@ namespace VelvaDex
 			if (loadComplete) return;
 
 			string filename = Path.GetFileName(files[loadProcess]);
-			// The extension is taken but never used; a name shorter than three characters would
-			// throw here.
-			string ext = filename.Substring(filename.Length - 3);
 			// Keyed by file name only; an empty folder makes files[0] throw on the first call.
 			assetDictionary[filename] = new BasicModel(files[loadProcess], 0);
 			++loadProcess;

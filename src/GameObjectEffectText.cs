@@ -95,8 +95,8 @@ namespace VelvaDex
 			// Calculate current frameCnt
 			float   frameRatio = (float)dispFrameCnt/(float)dispFrame;
 			// Half a sine period over the display time: rise 0 at start, peak 64 pixels at the
-			// midpoint, back near 0 at the end. The constant converts degrees to radians.
-			float   offsetTextY   = FMath.Sin(frameRatio*180.0f*0.017453292f)*64.0f;
+			// midpoint, back near 0 at the end.
+			float   offsetTextY   = FMath.Sin(frameRatio*180.0f*FMath.DegToRad)*64.0f;
 
 			gameCore.effectSprite2D.Begin();
 			// Text is centred horizontally on position and moved up, since screen Y grows
